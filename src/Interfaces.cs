@@ -43,6 +43,17 @@ namespace PelneRex.ReefStatus
     }
 
     /// <summary>
+    /// The command thread's reads, as the web interface calls them.
+    /// </summary>
+    interface IProtocolCommands
+    {
+        Collection<SensorValue> GetProbes(bool updateInfo, bool updateValue);
+        Collection<SensorValue> GetLevelSensors(bool updateInfo, bool updateValue);
+        Collection<DeviceValue> GetSPorts(bool updateInfo, bool updateValue);
+        Collection<DeviceValue> GetLPorts(bool updateInfo, bool updateValue);
+    }
+
+    /// <summary>
     /// Read again at every connect, so changed values apply to the next connection.
     /// </summary>
     interface ISettings

@@ -23,7 +23,7 @@ namespace PelneRex.ReefStatus
         {
             try
             {
-                if (connection.DatabaseType == DatabaseType.OleDb)
+                if (connection.DatabaseType == DatabaseType.Ole)
                 {
                     Connection = new OleDbConnection(connection.Connection);
                 }

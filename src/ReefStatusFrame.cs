@@ -883,6 +883,7 @@ namespace PelneRex.ReefStatus {
 					Settings.LogInterval = (int)dialog.logtime.Value;
 					timerLog.Interval = Settings.LogInterval * 60000;
 					Settings.DatabaseConnection = dialog.databaseConnection.Text;
+					Settings.DatabaseType = (DatabaseType)dialog.databaseType.SelectedIndex;
 
 					Settings.ArchiveDatabaseDuration = (int)dialog.archiveDuration.Value;
 					Settings.ArchiveDatabase = dialog.enableArchive.Checked;
@@ -924,6 +925,7 @@ namespace PelneRex.ReefStatus {
 						Settings.LanguageFileLocation = dialog.langFile.Text;
 
 						Registry.SetValue("HKEY_CURRENT_USER\\SOFTWARE\\PelneRex\\Reef Status", "LanguageSettings", Settings.LanguageFileLocation);
+						Language.Load(Settings.LanguageFileLocation);
 
 						InitializeLanguageSettings();
 					}

@@ -1,0 +1,308 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Reflection;
+using System.Windows.Forms;
+using PelneRex.ReefStatus.ProfiLux;
+using Xunit;
+
+namespace PelneRex.ReefStatus.Tests
+{
+    /// <summary>
+    /// One test a job, each started the way a user starts it, in the running main window.
+    /// </summary>
+    [Collection("frame")]
+    public class JobTests
+    {
+        private readonly FrameFixture app;
+
+        public JobTests(FrameFixture app)
+        {
+            this.app = app;
+            // The start queues a refresh; every job here works on the items it brings.
+            FrameFixture.WaitFor(() => Row("Temp1") != null && Row("S1") != null, "the controller's items in the tree");
+        }
+
+        private List<ListViewItem> Rows()
+        {
+            ListView tree = app.Field<TreeListView>("treeView1");
+            return app.Ui(() => tree.Items.Cast<ListViewItem>().ToList());
+        }
+
+        private ListViewItem Row(string name)
+        {
+            return Rows().FirstOrDefault(row => (row.Tag as string) == name);
+        }
+
+        private void Select(string name)
+        {
+            app.SetField("selectedItem", Row(name));
+        }
+
+        private int StoredCount(string name)
+        {
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                return data.GetDataPoints(name, false).Count;
+            }
+        }
+
+        private static string[] Cells(ListViewItem row)
+        {
+            return row.SubItems.Cast<ListViewItem.ListViewSubItem>().Select(cell => cell.Text).ToArray();
+        }
+
+        [Fact]
+        public void StartShowsGroupsAndCreatesDatabase()
+        {
+            string[] groups = Rows().Where(row => row.Tag == null).Select(row => row.Text).ToArray();
+            Assert.Equal(new[] { "Probes", "Level Sensors", "S Ports", "L Ports", "User Parameters" }, groups);
+            using (ReefStatusDatabaseDataContext context = new ReefStatusDatabaseDataContext(app.Settings.DatabaseConnection))
+            {
+                Assert.True(context.DatabaseExists());
+            }
+            Assert.True(File.Exists(Path.Combine(FrameFixture.Folder, "settings.dat")));
+        }
+
+        [Fact]
+        public void ConnectTogglesTheLinkAndStatusBar()
+        {
+            ToolStripStatusLabel state = app.Field<ToolStripStatusLabel>("connectionState");
+            app.Click("SettingsToolStripMenuItem_Click");
+            Assert.Equal("Connected", app.Ui(() => state.Text));
+            Assert.Equal("127.0.0.1:10001", app.Ui(() => app.Field<ToolStripStatusLabel>("connectionText").Text));
+            app.Click("SettingsToolStripMenuItem_Click");
+            Assert.Equal("Auto Connect", app.Ui(() => state.Text));
+        }
+
+        [Fact]
+        public void RefreshShowsTheControllersItemsAndInfo()
+        {
+            app.Ui(() => app.Field<Label>("statusText").Text = string.Empty);
+            app.Click("RefreshToolStripMenuItem_Click");
+            FrameFixture.WaitFor(() => app.Ui(() => app.Field<Label>("statusText").Text).Contains("Serial Number: 20417") && Row("Level3") != null, "the Info tab and the third level sensor");
+            Assert.Equal(new[] { "Temp1", "°C", "25.5" }, Cells(Row("Temp1")));
+            Assert.Equal(new[] { "PH1", "PH", "8.21" }, Cells(Row("PH1")));
+            Assert.Contains("Model: ProfiLux Plus II Ex", app.Ui(() => app.Field<Label>("statusText").Text));
+        }
+
+        [Fact]
+        public void LogNowStoresEveryValue()
+        {
+            int before = StoredCount("Temp1");
+            app.Click("LogToolStripMenuItem_Click");
+            FrameFixture.WaitFor(() => StoredCount("Temp1") > before, "the logged value in the database");
+            Assert.Equal(25.5, app.Settings.GetDatabaseSettings().Create().GetDataPoints("Temp1", true)[0].Value);
+            Assert.True(app.Ui(() => app.Field<ListView>("dataLog").Items.Count) > 0);
+        }
+
+        [Fact]
+        public void AlarmAndDueReminderAreMailed()
+        {
+            FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("Subject: Alarm!!!"), "the alarm mail");
+            FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("Subject: Reminder:"), "the reminder mail");
+        }
+
+        [Fact]
+        public void ThunderstormDurationReachesTheController()
+        {
+            app.ClickWithDialog<ThunderDialog>("ThunderstormToolStripMenuItem_Click", dialog => dialog.duration.Value = 7);
+            FrameFixture.WaitFor(() => FrameFixture.StubLog("controller.log").Contains("set THUNDERSTORM_MANUSTART 7"), "the storm command");
+        }
+
+        [Fact]
+        public void RemoteKeysReachTheController()
+        {
+            Remote remote = app.Field<Remote>("remote");
+            app.Click("RemoteToolStripMenuItem_Click");
+            app.Ui(() => remote.upButton.PerformClick());
+            FrameFixture.WaitFor(() => app.Ui(() => remote.statusText.Text).Contains("Key Up"), "the display after the key");
+            Assert.Contains("Key Up", app.Ui(() => remote.viewText.Text));
+            app.Click("RemoteToolStripMenuItem_Click");
+            app.Call("Disconnect");
+        }
+
+        [Fact]
+        public void ShowAllSocketsShowsConstantSockets()
+        {
+            int shown = Rows().Count;
+            app.Click("ShowAllSocketsToolStripMenuItem_Click");
+            Assert.True(Rows().Count > shown);
+            app.Click("ShowAllSocketsToolStripMenuItem_Click");
+            Assert.Equal(shown, Rows().Count);
+        }
+
+        [Fact]
+        public void ErrorsAreListedAndWrittenToTheErrorLog()
+        {
+            app.Ui(() => app.Frame.LogError(new ReefStatusException("test failure", new IOException("inner cause"))));
+            Assert.Contains("inner cause", File.ReadAllText(app.Settings.ErrorLogLocation.Replace('\\', '/')));
+            ListView list = app.Field<ErrorLog>("errorLog").Controls.OfType<ListView>().Single();
+            Assert.Contains("test failure", app.Ui(() => string.Join(" ", list.Items.Cast<ListViewItem>().SelectMany(Cells))));
+            Panel layout = app.Field<TableLayoutPanel>("dataTableLayout");
+            bool visible = app.Ui(() => layout.Visible);
+            app.Click("dataLogToolStripMenuItem_Click");
+            Assert.NotEqual(visible, app.Ui(() => layout.Visible));
+            app.Click("dataLogToolStripMenuItem_Click");
+        }
+
+        [Fact]
+        public void OptionsAreSavedAndTestMailIsSent()
+        {
+            app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog =>
+            {
+                dialog.logtime.Value = 9;
+                dialog.limitMode.SelectedIndex = 2;
+                dialog.mailTo.Text = "keeper@localhost";
+                dialog.stormThrusday.Checked = true;
+                ((Button)typeof(OptionsDialog).GetField("test", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+            });
+            string saved = File.ReadAllText(Path.Combine(FrameFixture.Folder, "settings.dat"));
+            Assert.Contains("<LogInterval>9</LogInterval>", saved);
+            Assert.Contains("<LimitDatabaseMode>Months</LimitDatabaseMode>", saved);
+            Assert.Contains("<To>keeper@localhost</To>", saved);
+            Assert.True(app.Settings.Storm.Weekday[4]);
+            Assert.Equal(DatabaseType.Sql, app.Settings.DatabaseType);
+            FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("Subject: Test Reef Status E-mail"), "the test mail");
+        }
+
+        [Fact]
+        public void WebInterfaceServesCurrentValues()
+        {
+            app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog =>
+            {
+                dialog.enableWebInterface.Checked = true;
+                dialog.webInterfacePort.Value = 18081;
+            });
+            string page = new WebClient().DownloadString("http://127.0.0.1:18081/");
+            Assert.Contains("Temp1 (°C)", page);
+            Assert.Contains("25.5", page);
+            app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog => dialog.enableWebInterface.Checked = false);
+            Assert.Throws<WebException>(() => new WebClient().DownloadString("http://127.0.0.1:18081/"));
+        }
+
+        [Fact]
+        public void GraphFollowsTheItemMenu()
+        {
+            Dictionary<string, GraphForm> graphs = app.Field<Dictionary<string, GraphForm>>("graphs");
+            Select("Redox1");
+            app.Click("DayToolStripMenuItem_Click");
+            Assert.True(app.Ui(() => graphs.ContainsKey("Redox1")));
+            Assert.Equal(GraphRange.Day, app.Settings.GetGraphSettings("Redox1").Data.Range);
+            app.Click("NoneToolStripMenuItem_Click");
+            FrameFixture.WaitFor(() => !app.Ui(() => graphs.ContainsKey("Redox1")), "the graph to close");
+        }
+
+        [Fact]
+        public void ReportShowsStatisticsOfStoredValues()
+        {
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                data.InsertItem(2, DateTime.Now.AddHours(-2), "Cond1");
+                data.InsertItem(4, DateTime.Now.AddHours(-1), "Cond1");
+            }
+            Select("Cond1");
+            app.Click("StatsToolStripMenuItem_Click");
+            Report report = app.Field<Dictionary<string, Report>>("reportViews")["Cond1"];
+            ListView list = report.Controls.OfType<ListView>().Single();
+            string[] day = app.Ui(() => Cells(list.Items[0]));
+            Assert.Equal(new[] { "Day", "4", "2", "3", "1.41" }, day);
+            Assert.Equal(5, app.Ui(() => list.Items.Count));
+        }
+
+        [Fact]
+        public void DataPointsListTheItemsValues()
+        {
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                data.InsertItem(1.25, DateTime.Now.AddMinutes(-5), "Temp2");
+            }
+            Select("Temp2");
+            app.Click("DataPointsToolStripMenuItem_Click");
+            DataPointsView view = app.Field<Dictionary<string, DataPointsView>>("dataPiontViews")["Temp2"];
+            DataGridView grid = view.Controls.OfType<DataGridView>().Single();
+            Assert.Equal(StoredCount("Temp2"), app.Ui(() => grid.Rows.Count));
+        }
+
+        [Fact]
+        public void ItemSettingsRenameTheItem()
+        {
+            Select("Redox1");
+            app.ClickWithDialog<DataSettingsForm>("SettingsToolStripMenuItem1_Click", form =>
+            {
+                form.displayName.Text = "ORP";
+                form.units.Text = "millivolt";
+            });
+            Assert.Equal(new[] { "ORP", "millivolt" }, Cells(Row("Redox1")).Take(2).ToArray());
+            Assert.Equal("ORP", app.Settings.GetGraphSettings("Redox1").Data.DisplayName);
+        }
+
+        [Fact]
+        public void UserParameterIsAddedUpdatedAndDeleted()
+        {
+            app.ClickWithDialog<DataSettingsForm>("AddDataItemToolStripMenuItem_Click", form => form.displayName.Text = "Salinity");
+            string name = app.Settings.UserValues.Last().Info.Name;
+            Assert.Equal("Salinity", Row(name).Text);
+            Select(name);
+            app.ClickWithDialog<UpdateDataForm>("UpdateValueToolStripMenuItem_Click", form => form.value.Value = 35);
+            Assert.Equal(new[] { "Salinity", string.Empty, "35" }, Cells(Row(name)));
+            Assert.Equal(1, StoredCount(name));
+            Select(name);
+            app.Click("DeleteToolStripMenuItem_Click");
+            Assert.Null(Row(name));
+            Assert.Equal(0, StoredCount(name));
+        }
+
+        [Fact]
+        public void ExportedFileImportsBack()
+        {
+            string file = Path.GetTempFileName();
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                data.InsertItem(7.5, new DateTime(2020, 3, 4, 5, 6, 7), "ExportA");
+                data.Export(file, new ProgressWindow());
+                string[] lines = File.ReadAllLines(file);
+                Assert.StartsWith("Date\tTime\t", lines[0]);
+                data.RemoveDataSet("ExportA");
+            }
+            Assert.Equal(0, StoredCount("ExportA"));
+            app.Call("ImportData", Activator.CreateInstance(typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic), file, new ProgressWindow()));
+            Assert.Equal(7.5, app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportA", false).Single().Value);
+        }
+
+        [Fact]
+        public void ImportFromControllerStoresItsRecords()
+        {
+            app.Call("ImportProfiluxData", new ProgressWindow());
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                Collection<DataPoint> points = data.GetDataPoints("Temp1", new DateTime(2024, 6, 1), false);
+                Assert.Equal(new DateTime(2024, 6, 1, 10, 0, 0), points.Last().Time);
+                Assert.True(points.Count >= 12);
+            }
+        }
+
+        [Fact]
+        public void AboutOpensAndWindowsArrange()
+        {
+            app.ClickWithDialog<AboutBox>("AboutToolStripMenuItem_Click", about => { });
+            app.Click("CascadeToolStripMenuItem1_Click");
+            app.Click("TileVerticalToolStripMenuItem1_Click");
+        }
+
+        [Fact]
+        public void LanguageFileTranslatesTheWindow()
+        {
+            string file = Path.Combine(FrameFixture.Folder, "test.lan");
+            File.WriteAllText(file, "<?xml version=\"1.0\"?><ArrayOfLanguageItem><LanguageItem><Key>Probes</Key><Value>Sonden</Value></LanguageItem></ArrayOfLanguageItem>");
+            string original = app.Settings.LanguageFileLocation;
+            app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog => dialog.langFile.Text = file);
+            Assert.Equal("Sonden", Rows()[0].Text);
+            app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog => dialog.langFile.Text = original);
+            Assert.Equal("Probes", Rows()[0].Text);
+        }
+    }
+}
