@@ -97,6 +97,7 @@ namespace PelneRex.ReefStatus
             {
                 using (StreamWriter writer = new StreamWriter(fileName))
                 {
+                    callback.Begin(0, GetNumberOfDataEntries());
                     callback.SetText(Language.GetString("Writing Header"));
                     Dictionary<int, string> types = GetTypes();
                     List<int> columns = types.Keys.ToList();
@@ -108,7 +109,6 @@ namespace PelneRex.ReefStatus
 
                     writer.WriteLine();
 
-                    callback.Begin(0, GetNumberOfDataEntries());
                     foreach (DateTime time in GetTimes().OrderBy(time => time).ToList())
                     {
                         callback.SetText(string.Format(CultureInfo.CurrentCulture, Language.GetString("Processing {0}"), time));

@@ -71,7 +71,8 @@ namespace PelneRex.ReefStatus
         }
 
         /// <summary>
-        /// Setting the state of a hidden graph shows it again.
+        /// Setting the state brings the graph back: shown again if hidden, and made the active child
+        /// (under Mono an inactive child holding a ZedGraphControl does not maximize otherwise).
         /// </summary>
         public new FormWindowState WindowState
         {
@@ -79,6 +80,7 @@ namespace PelneRex.ReefStatus
             set
             {
                 Visible = true;
+                Activate();
                 base.WindowState = value;
             }
         }

@@ -175,13 +175,13 @@ namespace PelneRex.ReefStatus.Tests
             app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog =>
             {
                 dialog.enableWebInterface.Checked = true;
-                dialog.webInterfacePort.Value = 18081;
+                dialog.webInterfacePort.Value = 18093;
             });
-            string page = new WebClient().DownloadString("http://127.0.0.1:18081/");
+            string page = new WebClient().DownloadString("http://127.0.0.1:18093/");
             Assert.Contains("Temp1 (°C)", page);
             Assert.Contains("25.5", page);
             app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog => dialog.enableWebInterface.Checked = false);
-            Assert.Throws<WebException>(() => new WebClient().DownloadString("http://127.0.0.1:18081/"));
+            Assert.Throws<WebException>(() => new WebClient().DownloadString("http://127.0.0.1:18093/"));
         }
 
         [Fact]

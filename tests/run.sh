@@ -5,8 +5,12 @@ set -u
 top=$(cd "$(dirname "$0")/.." && pwd)
 cd "$top"
 dotnet build ReefStatus.slnx -nologo -v q -clp:ErrorsOnly || exit 1
-export XDG_CONFIG_HOME=$(mktemp -d)
-export STUB_LOGS=$XDG_CONFIG_HOME/stubs
+runner=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
+# A fresh home: the ReefStatus folder (~/.config/ReefStatus) and Mono's registry (~/.mono)
+export HOME=$(mktemp -d)
+export XDG_CONFIG_HOME=$HOME/.config
+export STUB_LOGS=$HOME/stubs
+export MONO_REGISTRY_PATH=$HOME/.mono/registry
 . stubs/stubs.sh
 if [ -z "${DISPLAY:-}" ]; then
     Xvfb :97 -screen 0 1280x1024x24 -nolisten tcp > /dev/null 2>&1 &
@@ -14,7 +18,6 @@ if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:97
     sleep 1
 fi
-runner=$(dotnet nuget locals global-packages -l | sed 's/^global-packages: //')/xunit.runner.console/2.9.3/tools/net48/xunit.console.exe
 MONO_IOMAP=all mono "$runner" tests/bin/Debug/net48/ReefStatus.Tests.dll -parallel none -noshadow | tee "$STUB_LOGS/tests.log"
 status=${PIPESTATUS[0]}
 total=$(grep -oE 'Total: [0-9]+' "$STUB_LOGS/tests.log" | tail -1 | grep -oE '[0-9]+')

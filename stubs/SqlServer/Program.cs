@@ -310,18 +310,6 @@ namespace SqlServer
                     input.ReadByte();
                     byte length = input.ReadByte();
                     return length == 0 ? null : ReadFixed(input, type, length);
-                case 0x30: // INT1, BIT, INT2, INT4, INT8, FLT4, FLT8, DATETIME
-                case 0x32:
-                    return ReadFixed(input, type, 1);
-                case 0x34:
-                    return ReadFixed(input, type, 2);
-                case 0x38:
-                case 0x3B:
-                    return ReadFixed(input, type, 4);
-                case 0x7F:
-                case 0x3E:
-                case 0x3D:
-                    return ReadFixed(input, type, 8);
                 case 0xE7: // NVARCHAR, NCHAR
                 case 0xEF:
                     ushort size = input.ReadUInt16();
@@ -341,11 +329,6 @@ namespace SqlServer
                         text.Append(Encoding.Unicode.GetString(input.ReadBytes(chunk)));
                     }
                     return text.ToString();
-                case 0x63: // NTEXT
-                    input.ReadInt32();
-                    input.ReadBytes(5);
-                    int textLength = input.ReadInt32();
-                    return textLength == -1 ? null : Encoding.Unicode.GetString(input.ReadBytes(textLength));
                 default:
                     throw new NotSupportedException("Parameter type 0x" + type.ToString("X2") + " not handled");
             }
@@ -353,13 +336,13 @@ namespace SqlServer
 
         private static object ReadFixed(BinaryReader input, byte type, int length)
         {
-            if (type == 0x6F || type == 0x3D)
+            if (type == 0x6F)
             {
                 int days = input.ReadInt32();
                 uint ticks = input.ReadUInt32();
                 return BaseDate.AddDays(days).AddTicks((long)Math.Round(ticks * (TimeSpan.TicksPerSecond / 300.0)));
             }
-            if (type == 0x6D || type == 0x3B || type == 0x3E)
+            if (type == 0x6D)
             {
                 return length == 4 ? input.ReadSingle() : input.ReadDouble();
             }
