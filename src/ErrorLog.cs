@@ -93,16 +93,17 @@ namespace PelneRex.ReefStatus
         public void LogError(ReefStatusException ex)
         {
             string time = DateTime.Now.ToString(CultureInfo.CurrentCulture);
-            string inner = ex.InnerException != null ? ex.InnerException.Message : string.Empty;
+            string message = OneLine(ex.Message);
+            string inner = ex.InnerException != null ? OneLine(ex.InnerException.Message) : string.Empty;
 
             ListViewItem item = errorList.Items.Add(time);
-            item.SubItems.Add(ex.Message);
+            item.SubItems.Add(message);
             item.SubItems.Add(inner);
             item.EnsureVisible();
 
             try
             {
-                File.AppendAllText(parent.Settings.ErrorLogLocation, time + "\t" + ex.Message + "\t" + inner + Environment.NewLine);
+                File.AppendAllText(parent.Settings.ErrorLogLocation, time + "\t" + message + "\t" + inner + Environment.NewLine);
             }
             catch (IOException)
             {
@@ -113,6 +114,14 @@ namespace PelneRex.ReefStatus
             catch (ArgumentException)
             {
             }
+        }
+
+        /// <summary>
+        /// Several messages end in or hold a line break; the list and the file keep one line each.
+        /// </summary>
+        private static string OneLine(string text)
+        {
+            return text.Replace('\r', ' ').Replace('\n', ' ').Trim();
         }
     }
 }

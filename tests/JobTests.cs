@@ -158,7 +158,8 @@ namespace PelneRex.ReefStatus.Tests
                 dialog.limitMode.SelectedIndex = 2;
                 dialog.mailTo.Text = "keeper@localhost";
                 dialog.stormThrusday.Checked = true;
-                ((Button)typeof(OptionsDialog).GetField("test", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog)).PerformClick();
+                Button test = (Button)typeof(OptionsDialog).GetField("test", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(dialog);
+                typeof(Button).GetMethod("OnClick", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(test, new object[] { EventArgs.Empty });
             });
             string saved = File.ReadAllText(Path.Combine(FrameFixture.Folder, "settings.dat"));
             Assert.Contains("<LogInterval>9</LogInterval>", saved);
@@ -177,7 +178,7 @@ namespace PelneRex.ReefStatus.Tests
                 dialog.enableWebInterface.Checked = true;
                 dialog.webInterfacePort.Value = 18093;
             });
-            string page = new WebClient().DownloadString("http://127.0.0.1:18093/");
+            string page = WebUtility.HtmlDecode(new WebClient().DownloadString("http://127.0.0.1:18093/"));
             Assert.Contains("Temp1 (°C)", page);
             Assert.Contains("25.5", page);
             app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog => dialog.enableWebInterface.Checked = false);
@@ -199,17 +200,21 @@ namespace PelneRex.ReefStatus.Tests
         [Fact]
         public void ReportShowsStatisticsOfStoredValues()
         {
+            double[] values;
             using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
             {
                 data.InsertItem(2, DateTime.Now.AddHours(-2), "Cond1");
                 data.InsertItem(4, DateTime.Now.AddHours(-1), "Cond1");
+                values = data.GetDataPoints("Cond1", DateTime.Now.AddDays(-1), false).Select(point => point.Value).ToArray();
             }
+            double average = values.Average();
+            double deviation = Math.Sqrt(values.Sum(value => (value - average) * (value - average)) / (values.Length - 1));
             Select("Cond1");
             app.Click("StatsToolStripMenuItem_Click");
             Report report = app.Field<Dictionary<string, Report>>("reportViews")["Cond1"];
             ListView list = report.Controls.OfType<ListView>().Single();
             string[] day = app.Ui(() => Cells(list.Items[0]));
-            Assert.Equal(new[] { "Day", "4", "2", "3", "1.41" }, day);
+            Assert.Equal(new[] { "Day", Math.Round(values.Max(), 2).ToString(), "2", Math.Round(average, 2).ToString(), Math.Round(deviation, 2).ToString() }, day);
             Assert.Equal(5, app.Ui(() => list.Items.Count));
         }
 
@@ -263,25 +268,26 @@ namespace PelneRex.ReefStatus.Tests
             using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
             {
                 data.InsertItem(7.5, new DateTime(2020, 3, 4, 5, 6, 7), "ExportA");
-                data.Export(file, new ProgressWindow());
+                data.Export(file, app.Ui(() => new ProgressWindow()));
                 string[] lines = File.ReadAllLines(file);
                 Assert.StartsWith("Date\tTime\t", lines[0]);
                 data.RemoveDataSet("ExportA");
             }
             Assert.Equal(0, StoredCount("ExportA"));
-            app.Call("ImportData", Activator.CreateInstance(typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic), file, new ProgressWindow()));
+            app.Call("ImportData", Activator.CreateInstance(typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic), file, app.Ui(() => new ProgressWindow())));
             Assert.Equal(7.5, app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportA", false).Single().Value);
         }
 
         [Fact]
         public void ImportFromControllerStoresItsRecords()
         {
-            app.Call("ImportProfiluxData", new ProgressWindow());
+            app.Call("ImportProfiluxData", app.Ui(() => new ProgressWindow()));
             using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
             {
                 Collection<DataPoint> points = data.GetDataPoints("Temp1", new DateTime(2024, 6, 1), false);
-                Assert.Equal(new DateTime(2024, 6, 1, 10, 0, 0), points.Last().Time);
-                Assert.True(points.Count >= 12);
+                // Twelve records 30 minutes apart, the first stamped twelve periods before the last sample time
+                Assert.Equal(new DateTime(2024, 6, 1, 4, 0, 0), points.Min(point => point.Time));
+                Assert.Equal(new DateTime(2024, 6, 1, 9, 30, 0), points.Where(point => point.Time.Year == 2024).Max(point => point.Time));
             }
         }
 

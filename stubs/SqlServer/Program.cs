@@ -1,7 +1,9 @@
 // Stands in for Microsoft SQL Server, the program's default (Sql) database: a small server speaking the part of
-// TDS that Mono's System.Data.SqlClient uses, running the statements of Mono's LINQ to SQL on a SQLite file.
+// TDS that Mono's System.Data.SqlClient uses (no encryption), running what Mono's LINQ to SQL sends on a SQLite file.
 // Start it with: mono SqlServer.exe PORT DBFILE   (listens on 127.0.0.1:PORT, keeps the data in DBFILE)
 // Connection string: Data Source=127.0.0.1,PORT;Initial Catalog=ReefStatus;User ID=reef;Password=reef
+// DBFILE holds one catalog, made by CREATE DATABASE (DataContext.CreateDatabase); until then a login naming it
+// fails with error 4060, as on SQL Server. Every request is printed; what it cannot run is answered with an error.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
