@@ -268,14 +268,19 @@ namespace PelneRex.ReefStatus.Tests
             using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
             {
                 data.InsertItem(7.5, new DateTime(2020, 3, 4, 5, 6, 7), "ExportA");
+                data.InsertItem(-1.25, new DateTime(2020, 3, 4, 5, 6, 7), "ExportB");
+                data.InsertItem(3, new DateTime(2020, 3, 5, 0, 0, 0), "ExportB");
                 data.Export(file, app.Ui(() => new ProgressWindow()));
-                string[] lines = File.ReadAllLines(file);
-                Assert.StartsWith("Date\tTime\t", lines[0]);
+                Assert.StartsWith("Date\tTime\t", File.ReadAllLines(file)[0]);
                 data.RemoveDataSet("ExportA");
+                data.RemoveDataSet("ExportB");
             }
-            Assert.Equal(0, StoredCount("ExportA"));
+            Assert.Equal(0, StoredCount("ExportB"));
             app.Call("ImportData", Activator.CreateInstance(typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic), file, app.Ui(() => new ProgressWindow())));
             Assert.Equal(7.5, app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportA", false).Single().Value);
+            Collection<DataPoint> points = app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportB", false);
+            Assert.Equal(new[] { new DateTime(2020, 3, 4, 5, 6, 7), new DateTime(2020, 3, 5) }, points.Select(point => point.Time));
+            Assert.Equal(new[] { -1.25, 3 }, points.Select(point => point.Value));
         }
 
         [Fact]
