@@ -14,8 +14,6 @@ namespace PelneRex.ReefStatus
         static void Main()
         {
             Directory.CreateDirectory(Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "ReefStatus"));
-            Application.EnableVisualStyles();
-            Application.SetCompatibleTextRenderingDefault(false);
             Application.Run(new ReefStatusFrame());
         }
     }
