@@ -109,11 +109,16 @@ namespace PelneRex.ReefStatus.Tests
         public void ClosedGraphStaysAndComesBackOnDoubleClick()
         {
             Dictionary<string, GraphForm> graphs = app.Field<Dictionary<string, GraphForm>>("graphs");
-            FrameFixture.WaitFor(() => app.Ui(() => graphs.ContainsKey("Temp1")), "the Temp1 graph");
-            GraphForm graph = graphs["Temp1"];
+            ListView tree = app.Field<TreeListView>("treeView1");
+            FrameFixture.WaitFor(() => app.Ui(() => tree.Items.Cast<ListViewItem>().Any(row => (row.Tag as string) == "Temp2")), "the Temp2 row");
+            app.Ui(() => tree.Items.Cast<ListViewItem>().First(row => (row.Tag as string) == "Temp2").Selected = true);
+            app.Click("TreeView1_DoubleClick");
+            GraphForm graph = app.Ui(() => graphs["Temp2"]);
             app.Ui(() => graph.Close());
-            Assert.False(app.Ui(() => graph.IsDisposed));
-            Assert.Same(graph, graphs["Temp1"]);
+            Assert.False(app.Ui(() => graph.IsDisposed || graph.Visible));
+            app.Click("TreeView1_DoubleClick");
+            Assert.Same(graph, app.Ui(() => graphs["Temp2"]));
+            Assert.True(app.Ui(() => graph.Visible));
         }
 
         [Fact]
