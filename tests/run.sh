@@ -18,7 +18,7 @@ if [ -z "${DISPLAY:-}" ]; then
     export DISPLAY=:97
     sleep 1
 fi
-MONO_IOMAP=all mono "$runner" tests/bin/Debug/net48/ReefStatus.Tests.dll -parallel none -noshadow ${XUNIT_ARGS:-} | tee "$STUB_LOGS/tests.log"
+MONO_IOMAP=all timeout 1200 mono "$runner" tests/bin/Debug/net48/ReefStatus.Tests.dll -parallel none -noshadow ${XUNIT_ARGS:-} | tee "$STUB_LOGS/tests.log"
 status=${PIPESTATUS[0]}
 total=$(grep -oE 'Total: [0-9]+' "$STUB_LOGS/tests.log" | tail -1 | grep -oE '[0-9]+')
 failed=$(grep -oE 'Failed: [0-9]+' "$STUB_LOGS/tests.log" | tail -1 | grep -oE '[0-9]+')
