@@ -87,6 +87,15 @@ namespace PelneRex.ReefStatus.Tests
         }
 
         /// <summary>
+        /// Runs File > Import Data's worker on a file, as the menu does once its file dialog is closed.
+        /// </summary>
+        public void ImportFile(string file)
+        {
+            Type data = typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic);
+            Call("ImportData", Activator.CreateInstance(data, file, Ui(() => new ProgressWindow())));
+        }
+
+        /// <summary>
         /// Clicks a handler that shows a modal dialog of type T, fills the dialog as a user would and
         /// confirms it with OK; returns once the handler has finished.
         /// </summary>

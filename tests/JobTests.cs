@@ -276,7 +276,7 @@ namespace PelneRex.ReefStatus.Tests
                 data.RemoveDataSet("ExportB");
             }
             Assert.Equal(0, StoredCount("ExportB"));
-            app.Call("ImportData", Activator.CreateInstance(typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic), file, app.Ui(() => new ProgressWindow())));
+            app.ImportFile(file);
             Assert.Equal(7.5, app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportA", false).Single().Value);
             Collection<DataPoint> points = app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportB", false);
             Assert.Equal(new[] { new DateTime(2020, 3, 4, 5, 6, 7), new DateTime(2020, 3, 5) }, points.Select(point => point.Time));

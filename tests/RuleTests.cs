@@ -74,13 +74,12 @@ namespace PelneRex.ReefStatus.Tests
         public void BadImportRowsAreReportedInTheErrorLog()
         {
             string file = Path.GetTempFileName();
-            Type data = typeof(ReefStatusFrame).GetNestedType("ImportExportData", System.Reflection.BindingFlags.NonPublic);
             ToolStripStatusLabel errorText = app.Field<ToolStripStatusLabel>("errorText");
             File.WriteAllLines(file, new[] { "Date\tTime\tBadA", "yesterday\tnoon\t1" });
-            app.Call("ImportData", Activator.CreateInstance(data, file, app.Ui(() => new ProgressWindow())));
+            app.ImportFile(file);
             FrameFixture.WaitFor(() => app.Ui(() => errorText.Text) == "Invaid Date", "the bad date error");
             File.WriteAllLines(file, new[] { "Date\tTime\tBadA\tBadB", "2020-01-01\t10:00:00\t1" });
-            app.Call("ImportData", Activator.CreateInstance(data, file, app.Ui(() => new ProgressWindow())));
+            app.ImportFile(file);
             FrameFixture.WaitFor(() => app.Ui(() => errorText.Text) == "Data Point Count Error", "the short row error");
         }
 
