@@ -111,6 +111,11 @@ namespace PelneRex.ReefStatus
 
                     foreach (DateTime time in GetTimes().OrderBy(time => time).ToList())
                     {
+                        if (callback.IsAborting)
+                        {
+                            break;
+                        }
+
                         callback.SetText(string.Format(CultureInfo.CurrentCulture, Language.GetString("Processing {0}"), time));
                         Dictionary<int, double> values = GetDataPoints(time);
                         writer.Write(time.ToString(DateFormat, CultureInfo.InvariantCulture) + "\t" + time.ToString(TimeFormat, CultureInfo.InvariantCulture));
@@ -140,12 +145,22 @@ namespace PelneRex.ReefStatus
         }
 
         /// <summary>
-        /// Reads a file written by Export, inserting each value under its column's type name.
+        /// Reads a file written by Export, inserting each value under its column's type name,
+        /// stopping when the user aborts.
         /// </summary>
-        /// <exception cref="DataAccessException">A row has a bad date or the wrong number of fields.</exception>
+        /// <exception cref="DataAccessException">The file could not be read, or a row has a bad date or the wrong number of fields.</exception>
         public void Import(string fileName, IProgressCallback callback)
         {
-            string[] lines = File.ReadAllLines(fileName);
+            string[] lines;
+            try
+            {
+                lines = File.ReadAllLines(fileName);
+            }
+            catch (IOException ex)
+            {
+                throw new DataAccessException(Language.GetString("Unable to Import Data from file error reading file"), ex);
+            }
+
             if (lines.Length == 0)
             {
                 return;
@@ -153,7 +168,7 @@ namespace PelneRex.ReefStatus
 
             string[] types = lines[0].Split('\t');
             callback.Begin(0, lines.Length - 1);
-            for (int i = 1; i < lines.Length; i++)
+            for (int i = 1; i < lines.Length && !callback.IsAborting; i++)
             {
                 string[] fields = lines[i].Split('\t');
                 if (fields.Length != types.Length)

@@ -567,17 +567,18 @@ namespace PelneRex.ReefStatus {
 			ProgressWindow callback = new ProgressWindow();
 			callback.Text = Language.GetString("Updating");
 			callback.ShowCancelButton(false);
-			ThreadPool.QueueUserWorkItem(UpdateGraphsThread, callback);
+			List<GraphSettings> graphList = new List<GraphSettings>(Settings.Graph);
+			ThreadPool.QueueUserWorkItem(delegate { UpdateGraphsThread(callback, graphList); });
 			callback.ShowDialog();
 		}
 
-		private void UpdateGraphsThread(Object status) {
+		private void UpdateGraphsThread(Object status, List<GraphSettings> graphList) {
 			IProgressCallback callback = status as IProgressCallback;
 			try {
 				using (IDataAccess dataAccess = Settings.GetDatabaseSettings().Create()) {
-					callback.Begin(0, Settings.Graph.Count);
+					callback.Begin(0, graphList.Count);
 					int step = 0;
-					foreach (GraphSettings settings in Settings.Graph) {
+					foreach (GraphSettings settings in graphList) {
 						if (settings.Data.Display) {
 							callback.SetText(Language.GetString("Update Graph ") + settings.Data.DisplayName);
 							Collection<DataPoint> points = new Collection<DataPoint>();

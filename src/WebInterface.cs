@@ -7,6 +7,7 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Net;
@@ -25,15 +26,24 @@ namespace PelneRex.ReefStatus
         private readonly ReefStatusFrame frame;
 
         /// <summary>
-        /// Starts listening on every address of the machine at the given port.
+        /// Starts listening on every address of the machine at the given port. A port that cannot
+        /// be opened goes to the frame's error log, and the instance serves nothing.
         /// </summary>
-        /// <exception cref="HttpListenerException">The port could not be opened.</exception>
         public WebInterface(int port, IProtocolCommands commands, ReefStatusFrame frame)
         {
             this.commands = commands;
             this.frame = frame;
             listener.Prefixes.Add(string.Format(CultureInfo.InvariantCulture, "http://*:{0}/", port));
-            listener.Start();
+            try
+            {
+                listener.Start();
+            }
+            catch (Win32Exception ex)
+            {
+                // HttpListenerException on .NET Framework, SocketException under Mono
+                frame.LogError(new ReefStatusException(string.Format(CultureInfo.CurrentCulture, Language.GetString("Unable to start the web interface on port {0}: {1}"), port, ex.Message), ex));
+                return;
+            }
 
             Thread thread = new Thread(Listen);
             thread.IsBackground = true;

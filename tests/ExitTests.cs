@@ -36,7 +36,7 @@ namespace PelneRex.ReefStatus.Tests
     public class ExitTests
     {
         [Fact]
-        public void ExitSavesSettingsThatLoadBackAndWritesTheLanguageFile()
+        public void ExitSavesSettingsThatLoadBackAndTheProgramStartsAgainFromThem()
         {
             Directory.CreateDirectory(FrameFixture.Folder);
             File.Copy(Path.Combine(FrameFixture.Top, "stubs", "settings.dat"), Path.Combine(FrameFixture.Folder, "settings.dat"), true);
@@ -51,6 +51,13 @@ namespace PelneRex.ReefStatus.Tests
             Assert.Equal(CurrentState.On, loaded.SensorValues.Single(value => value.Sensor.Name == "Level1").Value);
             Assert.Equal(frame.Settings.DeviceValues.Select(value => value.Device.LongMode), loaded.DeviceValues.Select(value => value.Device.LongMode));
             Assert.Equal("127.0.0.1", loaded.Address);
+
+            // The second start on the same folder: its first refresh adds Level3, which the saved graphs lack
+            Assert.DoesNotContain(loaded.Graph, graph => graph.Name == "Level3");
+            frame = FrameFixture.Start();
+            ListView tree = (ListView)typeof(ReefStatusFrame).GetField("treeView1", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(frame);
+            FrameFixture.WaitFor(() => (bool)frame.Invoke(new Func<bool>(() => tree.Items.Cast<ListViewItem>().Any(row => (row.Tag as string) == "Level3"))), "Level3 in the tree");
+            frame.Invoke(new Action(() => frame.Close()));
         }
     }
 }

@@ -87,12 +87,14 @@ namespace PelneRex.ReefStatus.Tests
         }
 
         /// <summary>
-        /// Runs File > Import Data's worker on a file, as the menu does once its file dialog is closed.
+        /// Runs File > Import Data's worker on a file on this thread, as the menu does on a pool thread
+        /// once its file dialog is closed.
         /// </summary>
-        public void ImportFile(string file)
+        public void ImportFile(string file, ProgressWindow window = null)
         {
             Type data = typeof(ReefStatusFrame).GetNestedType("ImportExportData", BindingFlags.NonPublic);
-            Call("ImportData", Activator.CreateInstance(data, file, Ui(() => new ProgressWindow())));
+            MethodInfo import = typeof(ReefStatusFrame).GetMethod("ImportData", BindingFlags.NonPublic | BindingFlags.Instance);
+            import.Invoke(Frame, new[] { Activator.CreateInstance(data, file, window ?? Ui(() => new ProgressWindow())) });
         }
 
         /// <summary>

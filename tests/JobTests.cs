@@ -4,7 +4,9 @@ using System.Collections.ObjectModel;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using PelneRex.ReefStatus.ProfiLux;
 using Xunit;
@@ -104,6 +106,8 @@ namespace PelneRex.ReefStatus.Tests
         {
             FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("Subject: Alarm!!!"), "the alarm mail");
             FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("Subject: Reminder:"), "the reminder mail");
+            // Of the probes with their alarm enabled only Temp1 is out of range; Temp2 is too low but disabled
+            Assert.Contains("Reason: \nTemp1 too high\n\nTemp1\t", FrameFixture.StubLog("smtp.log").Replace("\r", string.Empty));
         }
 
         [Fact]
@@ -173,6 +177,17 @@ namespace PelneRex.ReefStatus.Tests
         [Fact]
         public void WebInterfaceServesCurrentValues()
         {
+            TcpListener taken = new TcpListener(IPAddress.Any, 0);
+            taken.Start();
+            int port = ((IPEndPoint)taken.LocalEndpoint).Port;
+            app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog =>
+            {
+                dialog.enableWebInterface.Checked = true;
+                dialog.webInterfacePort.Value = port;
+            });
+            taken.Stop();
+            ListView errors = app.Field<ErrorLog>("errorLog").Controls.OfType<ListView>().Single();
+            Assert.Contains("Unable to start the web interface on port " + port, app.Ui(() => string.Join(" ", errors.Items.Cast<ListViewItem>().SelectMany(Cells))));
             app.ClickWithDialog<OptionsDialog>("OptionsToolStripMenuItem_Click", dialog =>
             {
                 dialog.enableWebInterface.Checked = true;
@@ -281,6 +296,24 @@ namespace PelneRex.ReefStatus.Tests
             Collection<DataPoint> points = app.Settings.GetDatabaseSettings().Create().GetDataPoints("ExportB", false);
             Assert.Equal(new[] { new DateTime(2020, 3, 4, 5, 6, 7), new DateTime(2020, 3, 5) }, points.Select(point => point.Time));
             Assert.Equal(new[] { -1.25, 3 }, points.Select(point => point.Value));
+        }
+
+        [Fact]
+        public void CancelledImportStopsPartWay()
+        {
+            string file = Path.GetTempFileName();
+            File.WriteAllLines(file, new[] { "Date\tTime\tCancelled" }.Concat(Enumerable.Range(0, 3000).Select(i => new DateTime(2021, 1, 1).AddMinutes(i).ToString("yyyy-MM-dd\tHH:mm:ss") + "\t" + i)));
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                data.InsertItem(-1, new DateTime(2020, 1, 1), "Cancelled");
+            }
+            ProgressWindow window = app.Ui(() => new ProgressWindow());
+            Thread import = new Thread(() => app.ImportFile(file, window)) { IsBackground = true };
+            import.Start();
+            FrameFixture.WaitFor(() => StoredCount("Cancelled") > 1, "the first imported rows");
+            app.Ui(() => typeof(ProgressWindow).GetMethod("Cancel_Click", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(window, new object[] { null, EventArgs.Empty }));
+            Assert.True(import.Join(30000), "the import did not stop");
+            Assert.InRange(StoredCount("Cancelled"), 2, 3000);
         }
 
         [Fact]

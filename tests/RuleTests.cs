@@ -81,6 +81,9 @@ namespace PelneRex.ReefStatus.Tests
             File.WriteAllLines(file, new[] { "Date\tTime\tBadA\tBadB", "2020-01-01\t10:00:00\t1" });
             app.ImportFile(file);
             FrameFixture.WaitFor(() => app.Ui(() => errorText.Text) == "Data Point Count Error", "the short row error");
+            File.Delete(file);
+            app.ImportFile(file);
+            FrameFixture.WaitFor(() => app.Ui(() => errorText.Text) == "Unable to Import Data from file error reading file", "the unreadable file error");
         }
 
         [Fact]

@@ -31,6 +31,9 @@ namespace PelneRex.ReefStatus.ProfiLux
         SENSORGROUPTYPE = 202,
         SENSORSAMPLERTYPE = 203,
         SENSORSAMPLERSOURCETYPE = 204,
+        SENSORALARMENABLE = 205,
+        SENSORNOMINALVALUE = 206,
+        SENSORALARMDEVIATION = 207,
 
         // One measurement per probe slot, 4 codes apart
         MEASUREMENT_TOTAL = 400,

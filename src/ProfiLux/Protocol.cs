@@ -174,7 +174,11 @@ namespace PelneRex.ReefStatus.ProfiLux
                         int samplerType = this.GetData(Code.SENSORSAMPLERTYPE + (index * 20), logger);
                         int samplerSourceType = this.GetData(Code.SENSORSAMPLERSOURCETYPE + (index * 20), logger);
 
-                        this.probes.Add(new ProbeSensor(type, number, index, calibrationOffset, groupType, samplerType, samplerSourceType));
+                        ProbeSensor probe = new ProbeSensor(type, number, index, calibrationOffset, groupType, samplerType, samplerSourceType);
+                        probe.AlarmEnable = this.GetData(Code.SENSORALARMENABLE + (index * 20), logger) != 0;
+                        probe.NominalValue = (double)probe.ConvertValue(this.GetData(Code.SENSORNOMINALVALUE + (index * 20), logger));
+                        probe.AlarmDeviation = (double)probe.ConvertValue(this.GetData(Code.SENSORALARMDEVIATION + (index * 20), logger));
+                        this.probes.Add(probe);
                     }
                 }
 
