@@ -75,7 +75,10 @@ namespace PelneRex.ReefStatus
                     mailMessage.From = new MailAddress(mailFrom.Text, Language.GetString("Reef Status"));
                     foreach (string address in mailTo.Text.Split(',', ';'))
                     {
-                        mailMessage.To.Add(address.Trim());
+                        if (address.Trim().Length > 0)
+                        {
+                            mailMessage.To.Add(address.Trim());
+                        }
                     }
                     mailMessage.Subject = Language.GetString("Test Reef Status E-mail");
                     mailMessage.Body = Language.GetString("This is a test of the Reef status e-mail");

@@ -216,17 +216,19 @@ namespace PelneRex.ReefStatus {
 
 		private void SendMailMessage(String subject, String htmlBody, String textBody) {
 			try {
-				SmtpClient smtpClient = new SmtpClient();
+				using SmtpClient smtpClient = new SmtpClient();
 				smtpClient.Host = Settings.Mail.Server;
 				smtpClient.Port = Settings.Mail.Port;
 				if (Settings.Mail.UsePassword) {
 					smtpClient.Credentials = new NetworkCredential(Settings.Mail.UserName, Settings.Mail.Password);
 				}
 
-				MailMessage mailMessage = new MailMessage();
+				using MailMessage mailMessage = new MailMessage();
 				mailMessage.From = new MailAddress(Settings.Mail.From, Language.GetString("Reef Status"));
 				foreach (String address in Settings.Mail.To.Split(',',';')) {
-					mailMessage.To.Add(address.Trim());
+					if (address.Trim().Length > 0) {
+						mailMessage.To.Add(address.Trim());
+					}
 				}
 				mailMessage.Subject = subject;
 				AlternateView plainView = AlternateView.CreateAlternateViewFromString(textBody, null, "text/plain");
@@ -648,17 +650,18 @@ namespace PelneRex.ReefStatus {
 					dataAccess.AddLog(data, sockets, now);
 					if (Settings.LimitDatabase) {
 						DateTime removeBefore = DateTime.Now;
+						DateTime limitFrom = Settings.ArchiveDatabase ? Settings.LastArchiveTime : removeBefore;
 						if (Settings.LimitDatabaseMode == DateRangeMode.Days) {
-							removeBefore = Settings.LastArchiveTime.AddDays(-Settings.LimitDatabaseDuration);
+							removeBefore = limitFrom.AddDays(-Settings.LimitDatabaseDuration);
 						}
 						else if (Settings.LimitDatabaseMode == DateRangeMode.Weeks) {
-							removeBefore = Settings.LastArchiveTime.AddDays(-Settings.LimitDatabaseDuration * 7);
+							removeBefore = limitFrom.AddDays(-Settings.LimitDatabaseDuration * 7);
 						}
 						else if (Settings.LimitDatabaseMode == DateRangeMode.Months) {
-							removeBefore = Settings.LastArchiveTime.AddMonths(-Settings.LimitDatabaseDuration);
+							removeBefore = limitFrom.AddMonths(-Settings.LimitDatabaseDuration);
 						}
 						else if (Settings.LimitDatabaseMode == DateRangeMode.Years) {
-							removeBefore = Settings.LastArchiveTime.AddYears(-Settings.LimitDatabaseDuration);
+							removeBefore = limitFrom.AddYears(-Settings.LimitDatabaseDuration);
 						}
 						else {
 							throw new ReefStatusException(Language.GetString("Unknown Limit Mode ") + Settings.LimitDatabaseMode);
@@ -977,7 +980,7 @@ namespace PelneRex.ReefStatus {
 		}
 
 		private void ProfiLuxControlIIToolStripMenuItem_Click(object sender, EventArgs e) {
-			RegistryKey key = Registry.LocalMachine.OpenSubKey( "SOFTWARE\\GHL\\ProfiLuxControl II");
+			using RegistryKey key = Registry.LocalMachine.OpenSubKey( "SOFTWARE\\GHL\\ProfiLuxControl II");
 			if (key == null) {
 				LogError(new ReefStatusException(Language.GetString("Error Starting ProfiLuxControl II")));
 				return;
@@ -988,7 +991,8 @@ namespace PelneRex.ReefStatus {
 			foreach (String version in subkeys) {
 				errorText.Text = String.Empty;
 				try {
-					String binDir = (String)key.OpenSubKey(version).GetValue("BinDir");
+					using RegistryKey versionKey = key.OpenSubKey(version);
+					String binDir = (String)versionKey.GetValue("BinDir");
 					if (!String.IsNullOrEmpty(binDir)) {
 						var binLocation = binDir + "\\" + binaryName;
 						if (File.Exists(binLocation)) {

@@ -23,6 +23,12 @@ namespace PelneRex.ReefStatus
         /// </summary>
         private const string SettingsFile = "settings.dat";
 
+        /// <summary>
+        /// One serializer for every load and save; each new XmlSerializer given extra types builds
+        /// and loads an assembly of its own that is never unloaded
+        /// </summary>
+        private static readonly XmlSerializer serializer = new XmlSerializer(typeof(ReefStatusSettings), new[] { typeof(LPort), typeof(SPort), typeof(ProbeSensor), typeof(LevelSensor), typeof(UserInfo) });
+
         public ReefStatusSettings()
         {
             SensorValues = new Collection<SensorValue>();
@@ -230,7 +236,6 @@ namespace PelneRex.ReefStatus
                 {
                     using (TextReader reader = new StreamReader(filePath))
                     {
-                        XmlSerializer serializer = new XmlSerializer(typeof(ReefStatusSettings), new[] { typeof(LPort), typeof(SPort), typeof(ProbeSensor), typeof(LevelSensor), typeof(UserInfo) });
                         XmlReaderSettings readerSettings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
                         using (XmlReader xmlReader = XmlReader.Create(reader, readerSettings))
                         {
@@ -315,7 +320,6 @@ namespace PelneRex.ReefStatus
                 }
                 using (TextWriter w = new StreamWriter(SettingsFileLocation))
                 {
-                    XmlSerializer serializer = new XmlSerializer(typeof(ReefStatusSettings), new[] { typeof(LPort), typeof(SPort), typeof(ProbeSensor), typeof(LevelSensor), typeof(UserInfo) });
                     serializer.Serialize(w, this);
                     w.Close();
                 }

@@ -233,7 +233,7 @@ namespace PelneRex.ReefStatus
       try
       {
         int type = GetTypeIndex(graph);
-        return (from item in Database.DataLogs where item.Type == type && item.Time > startTime select item.Value).Average();
+        return (from item in Database.DataLogs where item.Type == type && item.Time > startTime select (double?)item.Value).Average() ?? 0;
       }
       catch (Exception ex)
       {
@@ -246,7 +246,7 @@ namespace PelneRex.ReefStatus
       try
       {
         int type = GetTypeIndex(graph);
-        return (from item in Database.DataLogs where item.Type == type && item.Time > startTime select item.Value).Min();
+        return (from item in Database.DataLogs where item.Type == type && item.Time > startTime select (double?)item.Value).Min() ?? 0;
       }
       catch (DbException ex)
       {
@@ -259,7 +259,7 @@ namespace PelneRex.ReefStatus
          try
       {
         int type = GetTypeIndex(graph);
-        return (from item in Database.DataLogs where item.Type == type && item.Time > startTime select item.Value).Max();
+        return (from item in Database.DataLogs where item.Type == type && item.Time > startTime select (double?)item.Value).Max() ?? 0;
       }
       catch (DbException ex)
       {

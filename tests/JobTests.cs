@@ -89,6 +89,7 @@ namespace PelneRex.ReefStatus.Tests
             Assert.Equal(new[] { "Temp1", "°C", "25.5" }, Cells(Row("Temp1")));
             Assert.Equal(new[] { "PH1", "PH", "8.21" }, Cells(Row("PH1")));
             Assert.Contains("Model: ProfiLux Plus II Ex", app.Ui(() => app.Field<Label>("statusText").Text));
+            Assert.Contains("Software Date: " + new DateTime(2009, 9, 5).ToShortDateString(), app.Ui(() => app.Field<Label>("statusText").Text));
         }
 
         [Fact]
@@ -108,6 +109,19 @@ namespace PelneRex.ReefStatus.Tests
             FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("Subject: Reminder:"), "the reminder mail");
             // Of the probes with their alarm enabled only Temp1 is out of range; Temp2 is too low but disabled
             Assert.Contains("Reason: \nTemp1 too high\n\nTemp1\t", FrameFixture.StubLog("smtp.log").Replace("\r", string.Empty));
+            // A recipient list that ends with a separator still reaches every address
+            string to = app.Settings.Mail.To;
+            app.Settings.Mail.To = "aquarist@localhost;; reefkeeper@localhost; ";
+            app.SetField("inAlarm", false);
+            try
+            {
+                app.Click("RefreshToolStripMenuItem_Click");
+                FrameFixture.WaitFor(() => FrameFixture.StubLog("smtp.log").Contains("recip: reefkeeper@localhost"), "the alarm mail to both recipients");
+            }
+            finally
+            {
+                app.Settings.Mail.To = to;
+            }
         }
 
         [Fact]
@@ -231,6 +245,17 @@ namespace PelneRex.ReefStatus.Tests
             string[] day = app.Ui(() => Cells(list.Items[0]));
             Assert.Equal(new[] { "Day", Math.Round(values.Max(), 2).ToString(), "2", Math.Round(average, 2).ToString(), Math.Round(deviation, 2).ToString() }, day);
             Assert.Equal(5, app.Ui(() => list.Items.Count));
+            // A range with no values, like the Ole types' reports, shows zeros
+            using (IDataAccess data = app.Settings.GetDatabaseSettings().Create())
+            {
+                data.RemoveDataSet("PH1");
+                data.InsertItem(8.5, DateTime.Now.AddDays(-3), "PH1");
+            }
+            Select("PH1");
+            app.Click("StatsToolStripMenuItem_Click");
+            list = app.Field<Dictionary<string, Report>>("reportViews")["PH1"].Controls.OfType<ListView>().Single();
+            Assert.Equal(new[] { "Day", "0", "0", "0", "0" }, app.Ui(() => Cells(list.Items[0])));
+            Assert.Equal(new[] { "Week", "8.5", "8.5", "8.5", "0" }, app.Ui(() => Cells(list.Items[1])));
         }
 
         [Fact]

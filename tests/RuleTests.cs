@@ -96,6 +96,8 @@ namespace PelneRex.ReefStatus.Tests
             app.Settings.LimitDatabase = true;
             app.Settings.LimitDatabaseMode = DateRangeMode.Weeks;
             app.Settings.LimitDatabaseDuration = 1;
+            // With archiving off the last archive time stays where the settings were first made
+            app.Settings.LastArchiveTime = DateTime.Now.AddDays(-60);
             try
             {
                 app.Click("LogToolStripMenuItem_Click");

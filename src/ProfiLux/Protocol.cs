@@ -871,12 +871,16 @@ namespace PelneRex.ReefStatus.ProfiLux
 
         /// <summary>
         /// Reads the number's decimal digits as day, month and year, trying a four-digit year first
-        /// and then a two-digit one. Digits that fit neither pattern yield the default DateTime
-        /// instead of an exception.
+        /// and then a two-digit one; a day below 10 has lost its leading zero, which is put back.
+        /// Digits that fit neither pattern yield the default DateTime instead of an exception.
         /// </summary>
         private static DateTime ConvertToDate(int value)
         {
             string chars = value.ToString(CultureInfo.CurrentCulture);
+            if (chars.Length % 2 == 1)
+            {
+                chars = "0" + chars;
+            }
 
             try
             {
