@@ -650,7 +650,7 @@ namespace PelneRex.ReefStatus {
 					dataAccess.AddLog(data, sockets, now);
 					if (Settings.LimitDatabase) {
 						DateTime removeBefore = DateTime.Now;
-						DateTime limitFrom = Settings.ArchiveDatabase ? Settings.LastArchiveTime : removeBefore;
+						DateTime limitFrom = Settings.ArchiveDatabase ? Settings.LastArchiveTime : DateTime.Now;
 						if (Settings.LimitDatabaseMode == DateRangeMode.Days) {
 							removeBefore = limitFrom.AddDays(-Settings.LimitDatabaseDuration);
 						}
