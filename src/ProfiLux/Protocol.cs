@@ -118,15 +118,15 @@ namespace PelneRex.ReefStatus.ProfiLux
                     text += this.GetDataText(Code.REMINDERTEXT + 7 + (i * 12), logger);
                     // The mail-sent flag is kept across a rebuild only when the same reminder slot
                     // still has the same due date; a changed date starts the flag again as false.
-                    bool SentMail = false;
+                    bool sentMail = false;
                     if (this.info != null && info.Reminders.Count > i && info.Reminders[i].Next == date)
                     {
-                        SentMail = this.info.Reminders[i].SentMail;
+                        sentMail = this.info.Reminders[i].SentMail;
                     }
 
                     // A day count of 0xFFFF marks the reminder as not enabled; its date is still
                     // computed from that count.
-                    reminders.Add(new Reminder(date, text, daysFrom2000 != 0xFFFF, SentMail));
+                    reminders.Add(new Reminder(date, text, daysFrom2000 != 0xFFFF, sentMail));
                 }
 
                 this.info = new Info(version, softwareDate, productId, serial, state, address, DateTime.Now, expansionModules, reminders);
