@@ -75,7 +75,7 @@ namespace PelneRex.ReefStatus
                     mailMessage.From = new MailAddress(mailFrom.Text, Language.GetString("Reef Status"));
                     foreach (string address in mailTo.Text.Split(',', ';'))
                     {
-                        if (address.Trim().Length > 0)
+                        if (!string.IsNullOrWhiteSpace(address))
                         {
                             mailMessage.To.Add(address.Trim());
                         }

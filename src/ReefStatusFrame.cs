@@ -226,7 +226,7 @@ namespace PelneRex.ReefStatus {
 				using MailMessage mailMessage = new MailMessage();
 				mailMessage.From = new MailAddress(Settings.Mail.From, Language.GetString("Reef Status"));
 				foreach (String address in Settings.Mail.To.Split(',',';')) {
-					if (address.Trim().Length > 0) {
+					if (!String.IsNullOrWhiteSpace(address)) {
 						mailMessage.To.Add(address.Trim());
 					}
 				}
